@@ -110,10 +110,12 @@ namespace Zenremex
 
                 Directory.CreateDirectory(transcriptsFolder);
 
-                // Names have one-second precision, so two saves in the same second overwrite the
-                // first file.
+                // Names have one-second precision; a later save in the same second takes a
+                // numbered name so it does not overwrite the first file.
                 string fileName = $"transcript_{DateTime.Now:yyyyMMdd_HHmmss}.txt";
                 string filePath = Path.Combine(transcriptsFolder, fileName);
+                for (int i = 2; File.Exists(filePath); i++)
+                    filePath = Path.Combine(transcriptsFolder, $"{Path.GetFileNameWithoutExtension(fileName)}_{i}.txt");
 
                 File.WriteAllText(filePath, text);
             }
